@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KNmDnpcnBD;
@@ -186,6 +188,12 @@ namespace KNmDnpcnBD.Tests
                 Assert.Equal("dsp::x", registros.AS_GetRecords("dsp", -1, out cuenta, 0, "", ref parametros, ref propietario));
                 COMException ex = Assert.Throws<COMException>(() => generico.Generic(new object[] { "a" }, out datos));
                 Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+                host.Abort();
+                TcpListener sinServicio = new TcpListener(IPAddress.Loopback, puerto);
+                sinServicio.Start();
+                sinServicio.BeginAcceptTcpClient(r => sinServicio.EndAcceptTcpClient(r).Close(), null);
+                Assert.Throws<COMException>(() => sql.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
+                sinServicio.Stop();
             }
             finally
             {
