@@ -268,9 +268,9 @@ namespace KNmDnpcnBD
             {
                 g_data_in = p_data_in;
                 object[] pars2 = (object[])p_data_in;
-                object[] g_out;
-                int resultado = com.ProgramLogin(pars2, out g_out, out p_txtError);
-                p_data_out = g_out;
+                object[] salida;
+                int resultado = com.ProgramLogin(pars2, out salida, out p_txtError);
+                p_data_out = salida;
                 return resultado;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -310,9 +310,9 @@ namespace KNmDnpcnBD
 
             try
             {
-                object[] g_out;
-                int resultado = com.Generic(pars, out g_out);
-                pDataOUT = g_out;
+                object[] salida;
+                int resultado = com.Generic(pars, out salida);
+                pDataOUT = salida;
                 return resultado;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -386,9 +386,9 @@ namespace KNmDnpcnBD
             try
             {
                 object[] pars = (object[])pArrPrograma;
-                object[] g_out;
-                com.BuscarPathProgramaArreglo(pars, pStParams, pStTipUsua, pStCodUsua, out g_out);
-                pDataOUT = g_out;
+                object[] salida;
+                com.BuscarPathProgramaArreglo(pars, pStParams, pStTipUsua, pStCodUsua, out salida);
+                pDataOUT = salida;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -465,9 +465,9 @@ namespace KNmDnpcnBD
             try
             {
                 object[] pars = (object[])pDataIN;
-                object[] g_out;
-                int resultado = com.EjecutarSQL(pars, out g_out, out pStError);
-                pDataOUT = g_out;
+                object[] salida;
+                int resultado = com.EjecutarSQL(pars, out salida, out pStError);
+                pDataOUT = salida;
                 return resultado;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -478,18 +478,18 @@ namespace KNmDnpcnBD
             {
                 InicializaServer();
                 object[] pars = (object[])pDataIN;
-                object[] g_out;
-                int resultado = com.EjecutarSQL(pars, out g_out, out pStError);
-                pDataOUT = g_out;
+                object[] salida;
+                int resultado = com.EjecutarSQL(pars, out salida, out pStError);
+                pDataOUT = salida;
                 return resultado;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
                 object[] pars = (object[])pDataIN;
-                object[] g_out;
-                int resultado = com.EjecutarSQL(pars, out g_out, out pStError);
-                pDataOUT = g_out;
+                object[] salida;
+                int resultado = com.EjecutarSQL(pars, out salida, out pStError);
+                pDataOUT = salida;
                 return resultado;
             }
             catch (Exception ex)
@@ -503,9 +503,9 @@ namespace KNmDnpcnBD
             try
             {
                 object[] pars = (object[])pDataIn;
-                object[] g_out;
-                int resultado = com.DiasTrabajados(pars, out g_out, out pStError);
-                pDataOut = g_out;
+                object[] salida;
+                int resultado = com.DiasTrabajados(pars, out salida, out pStError);
+                pDataOut = salida;
                 return resultado;
             }
             catch (System.ServiceModel.FaultException ex)
