@@ -69,22 +69,22 @@ namespace KNmDnpcnBD
                 Params = "";
             }
 
-            object[] pars2;
+            object[] pars;
 
             if ((Params is object[]) && !(Params is DBNull))
             {
-                pars2 = (object[])Params;
+                pars = (object[])Params;
             }
             else
             {
-                pars2 = new object[1];
-                pars2[0] = Params;
+                pars = new object[1];
+                pars[0] = Params;
             }
 
             try
             {
 
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars2, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -95,14 +95,14 @@ namespace KNmDnpcnBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars2, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars2, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -267,9 +267,9 @@ namespace KNmDnpcnBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pars2 = (object[])p_data_in;
+                object[] pars = (object[])p_data_in;
                 object[] salida;
-                int resultado = com.ProgramLogin(pars2, out salida, out p_txtError);
+                int resultado = com.ProgramLogin(pars, out salida, out p_txtError);
                 p_data_out = salida;
                 return resultado;
             }
