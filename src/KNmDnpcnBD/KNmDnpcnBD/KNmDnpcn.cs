@@ -413,8 +413,7 @@ namespace KNmDnpcnBD
             try
             {
                 object[] pars = (object[])pDataIN;
-                int resultado = com.GenerarRMT(pars);
-                return resultado;
+                return com.GenerarRMT(pars);
             }
             catch (System.ServiceModel.FaultException ex)
             {
