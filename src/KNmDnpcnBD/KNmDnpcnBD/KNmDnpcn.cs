@@ -71,7 +71,7 @@ namespace KNmDnpcnBD
 
             object[] pars;
 
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
             {
                 pars = (object[])Params;
             }
